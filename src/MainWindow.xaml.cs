@@ -1,10 +1,13 @@
 using System;
+using System.Collections;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -17,6 +20,88 @@ namespace SerialCom;
 
 public partial class MainWindow : Window, IComponentConnector
 {
+	private SerialPort ComPort = new SerialPort();
+	// Filled on the serial port's thread and emptied on ComRec's, so the queue is synchronized.
+	private Queue recQueue = Queue.Synchronized(new Queue());
+	private DispatcherTimer autoSendTick = new DispatcherTimer();
+	private string[] ports;
+	private ObservableCollection<customer> comList = new ObservableCollection<customer>();
+
+	private string receivedd = "";
+	private string Hardware_Version, File_Writetxt, File_Readtxt, File_Writetxt2, File_Readtxt2;
+
+	private bool WaitClose, Listening, ComPortIsOpen;
+	private bool Flag_DatUPD, Flag_Check, Check_as, Flag_SELAngle, Flag_Reg, Flag_SETview, Flag_MDorAU, Flag_TabCon;
+	private bool BtnPowerIsOpen, BtnCalIsOpen;
+
+	private byte Read_ChipID;
+	private byte[] Read_ChipData = new byte[15];
+	private bool[] Flag_ReadUpdata = new bool[15];
+	private byte[] Hex_GUIData = new byte[15];
+	private bool[] Flag_DataCheck = new bool[16];
+
+	private byte[] Dat_readback = new byte[10];
+	private byte[] Dat_write = new byte[10];
+	private bool[] SEND_DATA_EN = new bool[10];
+	private bool[] SEND_DATA_CK = new bool[10];
+	private string[] SEND_DATA_HEX = new string[10];
+	// The chip register written from each SEND_DATA_HEX slot, in the order Data_Deal fills them
+	// and Receive_Data reads them back.
+	private string[] SEND_ADDR_HEX = { "001B", "001C", "0025", "0030", "0031", "0032", "0033", "0034", "0041", "0011" };
+
+	private float ReZero, Read_Zdeg;
+	private double ReCheckZero, Zero_deg, ZERO_POS_Offset;
+	private uint Read_ABZ, Read_UVW;
+	private ushort MTP_PAGE, ABZ_RES, UVW_RES, ABZ1_RES, tUSER_ID, Hex_Zero;
+	private byte Hex_ZN, Hex_UVW, Hex_ZWID, Hex_DIR, Hex_PWMFQ, Hex_BW, Hex_HYST;
+
+	// Header row plus 16 rows of four pieces for the settings file, header plus 60 rows for the
+	// register file.
+	private string[] WriteTofile = new string[68];
+	private string[] WriteTofile2 = new string[244];
+	private string[] Reg_sendaddr = new string[60];
+	private string[] Reg_senddata = new string[60];
+
+	public MainWindow()
+	{
+		InitializeComponent();
+		ComPort.BaudRate = 115200;
+		ComPort.DataBits = 8;
+		ComPort.Parity = Parity.None;
+		ComPort.StopBits = StopBits.One;
+		ComPort.DataReceived += ComReceive;
+		new Thread(ComRec) { IsBackground = true }.Start();
+		GetPort();
+		Butten_ALLisfalse();
+		Btn_rResultChoose(0);
+		AuToProgramSet(0);
+	}
+
+	private void Send(string frame)
+	{
+		ComPort.Write(frame);
+	}
+
+	private void GUI_RecTest(string text, bool tologfile)
+	{
+		recTBox.AppendText(text);
+		if (tologfile)
+		{
+			File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log.txt"), text);
+		}
+		// Lets the text show at once and handles the replies that ComRec posted meanwhile.
+		DispatcherHelper.DoEvents();
+	}
+
+	private void AddTime_Torectext()
+	{
+		GUI_RecTest(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n", tologfile: true);
+	}
+
+	private Color Colock_ChangeString(string argb)
+	{
+		return (Color)ColorConverter.ConvertFromString(argb);
+	}
 
 private void Receive_Data(string Recdat)
 	{
@@ -100,6 +185,10 @@ private void Receive_Data(string Recdat)
 		case 65:
 			Read_ChipData[11] = value;
 			Flag_ReadUpdata[11] = true;
+			break;
+		case 275:
+			// Calibration result: bits 7-6 of register 0x113.
+			GUI_RecTest("自校准结果 " + (value >> 6) + "\n\n", tologfile: true);
 			break;
 		}
 		if (Flag_Check)
@@ -914,5 +1003,269 @@ private void Receive_Data(string Recdat)
 		{
 			MessageBox.Show("串口未连接！", "错误");
 		}
+	}
+
+	private void openBtn_Click(object sender, RoutedEventArgs e)
+	{
+		if (ComPort.IsOpen)
+		{
+			Com_Close();
+			return;
+		}
+		if (AvailableComCbobox.SelectedValue == null)
+		{
+			MessageBox.Show("请选择串口！", "错误");
+			return;
+		}
+		try
+		{
+			ComPort.PortName = AvailableComCbobox.SelectedValue.ToString();
+			ComPort.Open();
+			// Asks the programmer for its firmware version. The reply ends in "%" and goes to
+			// Receive_Data2, which completes or refuses the connection.
+			Send("$R,P,R,0000,FFFF,FFFF#");
+		}
+		catch (Exception)
+		{
+			MessageBox.Show("串口打开失败！", "错误");
+		}
+	}
+
+	private void Com_OPEN()
+	{
+		ComPortIsOpen = true;
+		AvailableComCbobox.IsEnabled = false;
+	}
+
+	private void COM_OpenSuccess()
+	{
+		openBtn.Content = "断开编程器";
+		OpenImage.Source = new BitmapImage(new Uri("pack://application:,,,/image/On.png", UriKind.Absolute));
+		btn_Power.IsEnabled = true;
+		// One-click programming powers the chip by itself, so the write button is usable at once.
+		if (Flag_MDorAU)
+		{
+			btn_write.IsEnabled = true;
+		}
+		GUI_RecTest("\n", tologfile: false);
+		AddTime_Torectext();
+		GUI_RecTest("编程器已连接！\n", tologfile: true);
+	}
+
+	private void Com_Close()
+	{
+		WaitClose = true;
+		ComPort.Close();
+		WaitClose = false;
+		SetAfterClose();
+	}
+
+	private void Butten_ALLisfalse()
+	{
+		SetChipButtons(false);
+	}
+
+	private void Butten_ALListrue()
+	{
+		SetChipButtons(true);
+	}
+
+	private void SetChipButtons(bool enabled)
+	{
+		btn_write.IsEnabled = enabled;
+		btn_Read.IsEnabled = enabled;
+		btn_Zero_deg.IsEnabled = enabled;
+		btn_Cal_EN.IsEnabled = enabled;
+		btn_CAL_READ.IsEnabled = enabled;
+	}
+
+	/// <summary>
+	/// 0 neutral, 1 success, 2 failure.
+	/// </summary>
+	private void Btn_rResultChoose(int result)
+	{
+		switch (result)
+		{
+		case 1:
+			btn_rResult.Content = "成功";
+			btn_rResult.Background = new SolidColorBrush(Colock_ChangeString("#FF00B050"));
+			break;
+		case 2:
+			btn_rResult.Content = "失败";
+			btn_rResult.Background = new SolidColorBrush(Colock_ChangeString("#FFFF0000"));
+			break;
+		default:
+			btn_rResult.Content = "";
+			btn_rResult.Background = new SolidColorBrush(System.Windows.Media.Colors.Transparent);
+			break;
+		}
+	}
+
+	private void cb_ABZ()
+	{
+		tb_ABZ.IsEnabled = Cb_ABZ.IsChecked == true;
+	}
+
+	private void cb_UVW()
+	{
+		cb_UorA();
+		cb_UorA_tbuvw();
+	}
+
+	private void cb_UorA()
+	{
+		tb_UorA.IsEnabled = Cb_UVW.IsChecked == true;
+	}
+
+	private void cb_UorA_tbuvw()
+	{
+		// The selected item, not Text: inside SelectionChanged the Text still holds the old item.
+		// In -A-B-Z mode the count comes from tb_ABZ, so tb_UVW is only used for UVW.
+		tb_UVW.IsEnabled = Cb_UVW.IsChecked == true && (string)tb_UorA.SelectedItem == "UVW 极对数(1~16)";
+	}
+
+	private void cb_Zdeg()
+	{
+		tb_zero_po.IsEnabled = Cb_Zdeg.IsChecked == true;
+	}
+
+	private void cb_Zoffset()
+	{
+		tb_zero_of.IsEnabled = Cb_Zoffset.IsChecked == true;
+	}
+
+	private void cb_DIR()
+	{
+		tb_DIR.IsEnabled = Cb_DIR.IsChecked == true;
+	}
+
+	private void cb_Zplu()
+	{
+		tb_Zpulse.IsEnabled = Cb_Zplu.IsChecked == true;
+	}
+
+	private void cb_Zedge()
+	{
+		tb_ZEDGE.IsEnabled = Cb_ZEDGE.IsChecked == true;
+	}
+
+	private void cb_Zphase()
+	{
+		tb_ZPHASE.IsEnabled = Cb_ZPHASE.IsChecked == true;
+	}
+
+	private void cb_useid()
+	{
+		tb_USERID.IsEnabled = Cb_USER_ID.IsChecked == true;
+	}
+
+	private void cb_PWM_SEL()
+	{
+		tb_PWM_SEL.IsEnabled = Cb_PWM_SEL.IsChecked == true;
+	}
+
+	private void cb_PWM_FQ()
+	{
+		tb_PWM_FQ.IsEnabled = Cb_PWM_FQ.IsChecked == true;
+	}
+
+	private void cb_PWM_POL()
+	{
+		tb_PWM_POL.IsEnabled = Cb_PWM_POL.IsChecked == true;
+	}
+
+	private void cb_BW()
+	{
+		tb_BW.IsEnabled = Cb_BW.IsChecked == true;
+	}
+
+	private void cb_HYST()
+	{
+		tb_HYST.IsEnabled = Cb_HYST.IsChecked == true;
+	}
+
+	private void cb_CALFREQ()
+	{
+		tb_CALFREQ.IsEnabled = Cb_CALFREQ.IsChecked == true;
+	}
+
+	// The fifteen item boxes that Cb_All stands for.
+	private CheckBox[] ItemBoxes()
+	{
+		return new CheckBox[] { Cb_ABZ, Cb_UVW, Cb_Zdeg, Cb_Zoffset, Cb_DIR, Cb_Zplu, Cb_ZEDGE, Cb_ZPHASE, Cb_USER_ID, Cb_PWM_SEL, Cb_PWM_FQ, Cb_PWM_POL, Cb_BW, Cb_HYST, Cb_CALFREQ };
+	}
+
+	private void check_all()
+	{
+		Cb_All.IsChecked = Array.TrueForAll(ItemBoxes(), box => box.IsChecked == true);
+	}
+
+	private void cb_all()
+	{
+		foreach (CheckBox box in ItemBoxes())
+		{
+			box.IsChecked = Cb_All.IsChecked == true;
+		}
+		cb_DIR(); cb_ABZ(); cb_UVW(); cb_Zplu(); cb_Zedge(); cb_Zphase(); cb_Zdeg();
+		cb_Zoffset(); cb_PWM_FQ(); cb_PWM_POL(); cb_PWM_SEL(); cb_HYST(); cb_BW();
+		cb_useid(); cb_CALFREQ();
+	}
+
+	// Each ReadData_ logs one setting the chip holds, decoding the bits Data_Deal writes.
+	private void ReadData_ABZ()
+	{
+		GUI_RecTest("ABZ分辨率 " + Read_ABZ + "\n\n", tologfile: true);
+	}
+
+	private void ReadData_UVW()
+	{
+		if ((Read_ChipData[5] & 0x80) != 0)
+		{
+			GUI_RecTest("-A-B-Z分辨率 " + Read_ABZ + "\n\n", tologfile: true);
+		}
+		else
+		{
+			GUI_RecTest("UVW极对数 " + Read_UVW + "\n\n", tologfile: true);
+		}
+	}
+
+	private void ReadData_ZPLU()
+	{
+		GUI_RecTest("Z脉冲宽度 " + ItemText(tb_Zpulse, (Read_ChipData[8] >> 4) & 0x07) + "\n\n", tologfile: true);
+	}
+
+	private void ReadData_DIR()
+	{
+		GUI_RecTest("旋转方向 " + ItemText(tb_DIR, Read_ChipData[3] >> 7) + "\n\n", tologfile: true);
+	}
+
+	private void ReadData_HYST()
+	{
+		GUI_RecTest("迟滞 " + ItemText(tb_HYST, ((Read_ChipData[8] >> 7) << 2) | (Read_ChipData[10] >> 6)) + "\n\n", tologfile: true);
+	}
+
+	private void ReadData_BW()
+	{
+		int bw = Read_ChipData[11] & 0x3F;
+		string text = bw == 0x00 ? "默认值" : bw == 0x36 ? "中等值" : bw == 0x24 ? "快速值" : string.Format("0x{0:X2}", bw);
+		GUI_RecTest("带宽 " + text + "\n\n", tologfile: true);
+	}
+
+	private void ReadData_PWMFQ()
+	{
+		GUI_RecTest("PWM频率 " + ItemText(tb_PWM_FQ, Read_ChipData[14] >> 7) + "\n\n", tologfile: true);
+	}
+
+	private void ReadData_Zero()
+	{
+		tb_zero_po.Text = Read_Zdeg.ToString("0.00");
+		GUI_RecTest("当前角度 " + tb_zero_po.Text + "°\n\n", tologfile: true);
+	}
+
+	// The combo item whose position is the code Data_Deal writes for it; a code with no item is
+	// shown as its number.
+	private static string ItemText(ComboBox box, int code)
+	{
+		return code < box.Items.Count ? (string)box.Items[code] : code.ToString();
 	}
 }

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SerialCom
+{
+    public partial class App : Application
+    {
+    }
+}
