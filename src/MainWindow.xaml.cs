@@ -260,9 +260,7 @@ private void Receive_Data(string Recdat)
 						SEND_DATA_CK[i] = Dat_readback[i] == Dat_write[i];
 					}
 				}
-				// Only entries 0 to 8 feed Check_as. Entry 9 is still computed and stored in
-				// SEND_DATA_CK.
-				for (int i = 0; i < 9; i++)
+				for (int i = 0; i < 10; i++)
 				{
 					Check_as &= SEND_DATA_CK[i];
 				}
