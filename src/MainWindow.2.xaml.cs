@@ -439,7 +439,7 @@ namespace SerialCom
                 }//全为0
                 // Rounds to the nearest count. An offset just under 360 can round up to 4096, one
                 // past the 12-bit range.
-                Hex_Zero = Convert.ToUInt16(( Zero_deg + 0.5));
+                Hex_Zero = Convert.ToUInt16(Zero_deg);
                 SEND_DATA_EN[6] = true;
             }
             // Each register is sent as four hex digits. Entry 6 is taken from Hex_Zero, not from
@@ -569,9 +569,10 @@ namespace SerialCom
             //ABZ点击
             if (tb_ABZ.Text != "")
             {
-                // Convert.ToInt32 throws on overflow, for example a very long number. The key
-                // filter below only lets digits through.
-                int tABZABZ_RES = Convert.ToInt32(tb_ABZ.Text);
+                // Text that is not an int, such as a very long number from a settings file, is
+                // read as 0 and gets the range message. The key filter below only lets digits
+                // through.
+                int.TryParse(tb_ABZ.Text, out int tABZABZ_RES);
                 if (tABZABZ_RES > 0 && tABZABZ_RES <= 4096)
                 {
                     ABZ_RES = Convert.ToUInt16(tb_ABZ.Text);
@@ -594,7 +595,7 @@ namespace SerialCom
             if (tb_UVW.Text != "")
             {
                 int tUVW_RES;
-                tUVW_RES = Convert.ToInt32(tb_UVW.Text);
+                int.TryParse(tb_UVW.Text, out tUVW_RES);
                 if (tb_UorA.Text == "UVW 极对数(1~16)")
                 {
                     if (tUVW_RES > 0 && tUVW_RES < 17)
@@ -613,7 +614,7 @@ namespace SerialCom
                 {
                     // In -A-B-Z mode the count is taken from tb_ABZ, not tb_UVW. The ABZ
                     // resolution is shared with the -A-B-Z output.
-                    tUVW_RES = Convert.ToInt32(tb_ABZ.Text);
+                    int.TryParse(tb_ABZ.Text, out tUVW_RES);
                     if (tUVW_RES > 0 && tUVW_RES <= 4096)
                     {
                         ABZ1_RES = Convert.ToUInt16(tb_ABZ.Text);
@@ -662,9 +663,8 @@ namespace SerialCom
             if (tb_USERID.Text != "")
             {
                 short tUSERID;
-                // Convert.ToInt16 throws above 32767 before the 0..255 check is reached.
-                tUSERID = Convert.ToInt16(tb_USERID.Text);
-                if (tUSERID >= 0 && tUSERID < 256)
+                // Text that is not a number from -32768 to 32767 gets the 0..255 message as well.
+                if (short.TryParse(tb_USERID.Text, out tUSERID) && tUSERID >= 0 && tUSERID < 256)
                 {
                     tUSER_ID = Convert.ToUInt16(tb_USERID.Text);
                 }

@@ -608,8 +608,14 @@ namespace SerialCom
                 dddaat = Regex.Replace(dddaat, @"\r\n", "\n");
                 // Tokens 0 and 1 are the header pair, "Address" and "Data". Row k's address is at
                 // 2 + 2k and its data at 3 + 2k, e.g. row 59 uses 120 and 121. This matches the
-                // layout written by Write_to_file2.
+                // layout written by Write_to_file2. A shorter file is refused before any box
+                // changes.
                 string[] arr_C = dddaat.Split('\t', '\n');       //检查字符串
+                if (arr_C.Length < 122)
+                {
+                    System.Windows.MessageBox.Show("文件格式错误，无法读取！");
+                    return;
+                }
                 tb_addre0.Text = arr_C[2];
                 tb_dat0.Text = arr_C[3];        //显示
                 tb_addre1.Text = arr_C[4];
@@ -785,9 +791,9 @@ namespace SerialCom
                 // Validation happens inside Write_to_file2. On a bad entry its message box appears
                 // and the output stays empty.
                 Write_to_file2();
-                // Output at or below 27 characters counts as nothing to save, so no file dialog is
-                // shown.
-                if (File_Writetxt2.Length <= 27)
+                // Output at or below 194 characters, the header and 60 empty rows, counts as nothing
+                // to save, so no file dialog is shown.
+                if (File_Writetxt2.Length <= 194)
                 {
                     System.Windows.MessageBox.Show("数据为空，无法保存！");
                 }

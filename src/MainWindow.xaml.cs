@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -105,21 +107,28 @@ public partial class MainWindow : Window, IComponentConnector
 
 private void Receive_Data(string Recdat)
 	{
-		// Chunks are appended to receivedd until the text contains "Read". ComRec clears receivedd
-		// before each call, so a reply split across two reads is not joined.
+		// Chunks are appended to receivedd until the text holds a whole reply. ComRec clears
+		// receivedd only when a chunk starts a new reply, so a reply split across two reads is
+		// joined.
 		receivedd += Recdat;
 		if (!receivedd.Contains("Read"))
 		{
 			return;
 		}
 		Flag_DatUPD = true;
-		receivedd = Regex.Replace(receivedd, "6825 SPI Read", "");
 		// After the prefix is removed, the text splits on tabs and newlines. Field 1 is the
-		// register address in hex and field 2 is the value in hex. If there are fewer fields, or a
-		// field is not valid hex, an exception is thrown.
-		string[] fields = receivedd.Split('\t', '\n');
-		ushort register = Convert.ToUInt16(fields[1], 16);
-		byte value = Convert.ToByte(fields[2], 16);
+		// register address in hex and field 2 is the value in hex. Until the line end after the
+		// value has arrived the text waits for the next chunk; a reply that is not hex is dropped.
+		string[] fields = Regex.Replace(receivedd, "6825 SPI Read", "").Split('\t', '\n');
+		if (fields.Length < 4)
+		{
+			return;
+		}
+		receivedd = "";
+		if (!ushort.TryParse(fields[1], NumberStyles.HexNumber, null, out ushort register) || !byte.TryParse(fields[2], NumberStyles.HexNumber, null, out byte value))
+		{
+			return;
+		}
 		// Maps each chip register address to its slot in Read_ChipData and Flag_ReadUpdata. Slot
 		// 13 also keeps the chip ID, and slot 12 holds the MTP page bits. Addresses not listed are
 		// ignored.
@@ -532,7 +541,11 @@ private void Receive_Data(string Recdat)
 						switch (con)
 						{
 						case 1:
-							receivedd = "";
+							// Only a chunk that starts a reply drops what is left of the last one.
+							if (recData.Contains("SPI"))
+							{
+								receivedd = "";
+							}
 							Receive_Data(recData);
 							break;
 						case 2:
@@ -704,9 +717,14 @@ private void Receive_Data(string Recdat)
 		{
 			dddaat = Regex.Replace(dddaat, "\r\n", "\n");
 			// After CRLF becomes LF, fields 0 and 1 are the header, and row n sits at fields 2n
-			// and 2n+1. A file with fewer than 34 fields throws. Any state text other than
-			// True/False also throws, and an empty state throws too.
+			// and 2n+1. A file with fewer than 34 fields, or with a state other than True/False,
+			// is refused before any box changes.
 			string[] fields = dddaat.Split('\t', '\n');
+			if (fields.Length < 34 || Enumerable.Range(1, 16).Any(row => !bool.TryParse(fields[2 * row], out _)))
+			{
+				MessageBox.Show("TXT文件格式错误，读取失败！");
+				return;
+			}
 			states[0] = fields[2];
 			values[0] = fields[3];
 			states[1] = fields[4];
@@ -879,12 +897,15 @@ private void Receive_Data(string Recdat)
 
 	private void info_click(object sender, RoutedEventArgs e)
 	{
-		if (!ComPort.IsOpen)
+		if (ComPort.IsOpen)
 		{
 			InfoWindow infoWindow = new InfoWindow();
 			infoWindow.Owner = this;
-			MessageBox.Show("串口未连接！", "错误");
 			infoWindow.ShowDialog();
+		}
+		else
+		{
+			MessageBox.Show("串口未连接！", "错误");
 		}
 	}
 
