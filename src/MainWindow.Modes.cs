@@ -150,9 +150,9 @@ namespace SerialCom
             }
 
             // The log gets a blank line, then a timestamp, then the message, in that order.
-            GUI_RecTest("\n", false);
+            GUI_RecText("\n", false);
             AddTime_Torectext();
-            GUI_RecTest("进入自动编程界面！\n", true);            
+            GUI_RecText("进入自动编程界面！\n", true);            
         }
         //***************************************************************************************
         //手动调试界面
@@ -174,9 +174,9 @@ namespace SerialCom
                 power_off();
                 Btn_rResultChoose(0);
 
-                GUI_RecTest("\n", false);
+                GUI_RecText("\n", false);
                 AddTime_Torectext();
-                GUI_RecTest("进入手动调试界面！\n", true);
+                GUI_RecText("进入手动调试界面！\n", true);
             }
         }
 

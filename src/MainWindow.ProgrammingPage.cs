@@ -32,10 +32,10 @@ namespace SerialCom
                         Send("$R,P,W,0003,0001,0000#");
                                         // The buttons are disabled, and Flag_Reg is cleared so
                                         // incoming replies are no longer treated as register data.
-                                        Butten_ALLisfalse();
-                                        GUI_RecTest("\n", true);
+                                        DisableChipButtons();
+                                        GUI_RecText("\n", true);
                                         AddTime_Torectext();
-                                        GUI_RecTest("芯片电源断电！\n", true);
+                                        GUI_RecText("芯片电源断电！\n", true);
                                         BtnPowerIsOpen = false;
                                         Flag_Reg = false;
                                         Color LabColor = (Color)ColorConverter.ConvertFromString("#FF7F7F7F");
@@ -66,10 +66,10 @@ namespace SerialCom
                     Send("$R,P,W,0003,0003,0000#");
                     Thread.Sleep(200);
                     Send("$R,P,W,0003,0001,0000#");
-                    Butten_ALLisfalse();
-                    GUI_RecTest("\n", true);
+                    DisableChipButtons();
+                    GUI_RecText("\n", true);
                     AddTime_Torectext();
-                    GUI_RecTest("芯片电源断电！\n", true);
+                    GUI_RecText("芯片电源断电！\n", true);
 
                     // In this mode the write button stays enabled after power-off, because
                     // btn_write_Click powers the chip on again by itself.
@@ -105,9 +105,9 @@ namespace SerialCom
             {
                 try
                 {
-                    GUI_RecTest("\n", false);
+                    GUI_RecText("\n", false);
                     AddTime_Torectext();
-                    GUI_RecTest("芯片电源上电！\n", true);
+                    GUI_RecText("芯片电源上电！\n", true);
 
                     Btn_rResultChoose(0);       //初始化写入结果
                     // Powers the chip, then waits 300 ms before reading it back. Reading earlier
@@ -122,7 +122,7 @@ namespace SerialCom
 
                     // The buttons are enabled only after the read has been started. Each cb_ call
                     // then refreshes its field's enabled state from its checkbox.
-                    Butten_ALListrue();
+                    EnableChipButtons();
                     cb_DIR(); cb_ABZ(); cb_UVW(); cb_Zplu(); cb_Zedge(); cb_Zphase(); cb_Zdeg();
                     cb_Zoffset(); cb_PWM_FQ(); cb_PWM_POL(); cb_PWM_SEL(); cb_HYST(); cb_BW();
                     cb_useid(); cb_CALFREQ();
@@ -401,19 +401,19 @@ namespace SerialCom
                     default:
                         return 0;
                 }
-                int ab,ac;
-                byte Bhex, Ehex;
+                int hystHigh,hystLow;
+                byte hystByte8, hystByte10;
                 // The 3-bit hysteresis code is split across two registers. Bit 2 goes to bit 7 of
                 // byte 8, and bits 0-1 go to bits 6-7 of byte 10. For example, "0.5 LSB" is 6
                 // (binary 110), so byte 8 gets 0x80 and byte 10 gets 0x80.
-                ab = Hex_HYST & 0x04;
-                ac = Hex_HYST & 0x03;
-                Bhex = (Byte)(ab << 5);
-                 Ehex = (Byte)(ac << 6);
+                hystHigh = Hex_HYST & 0x04;
+                hystLow = Hex_HYST & 0x03;
+                hystByte8 = (byte)(hystHigh << 5);
+                 hystByte10 = (byte)(hystLow << 6);
                 // The mask 0x7F keeps the Z-width field written earlier in this method, so the
                 // order of the Z-length and hysteresis blocks does not matter.
-                Hex_GUIData[8] = (byte)((Hex_GUIData[8] & 0x7F) | Bhex);
-                Hex_GUIData[10] = (byte)((Hex_GUIData[10] & 0x3F) | Ehex);
+                Hex_GUIData[8] = (byte)((Hex_GUIData[8] & 0x7F) | hystByte8);
+                Hex_GUIData[10] = (byte)((Hex_GUIData[10] & 0x3F) | hystByte10);
                 SEND_DATA_EN[5] = true;
                 SEND_DATA_EN[7] = true;
             }
@@ -572,8 +572,8 @@ namespace SerialCom
                 // Text that is not an int, such as a very long number from a settings file, is
                 // read as 0 and gets the range message. The key filter below only lets digits
                 // through.
-                int.TryParse(tb_ABZ.Text, out int tABZABZ_RES);
-                if (tABZABZ_RES > 0 && tABZABZ_RES <= 4096)
+                int.TryParse(tb_ABZ.Text, out int tABZ_RES);
+                if (tABZ_RES > 0 && tABZ_RES <= 4096)
                 {
                     ABZ_RES = Convert.ToUInt16(tb_ABZ.Text);
                 }
@@ -747,12 +747,12 @@ namespace SerialCom
             if (Flag_MDorAU) //调试下载时电源按键状态确认
             {
                 power_on();
-                Butten_ALLisfalse();
+                DisableChipButtons();
                 btn_write.IsEnabled = true;
-                GUI_RecTest("\n", true);
+                GUI_RecText("\n", true);
             }
 
-            GUI_RecTest("芯片写入数据", true);
+            GUI_RecText("芯片写入数据", true);
             // Flags are cleared here, and Data_Deal sets them again for each checked item, so they
             // only ever reflect the current write.
             for (i = 0; i < 16; i++)
@@ -773,7 +773,7 @@ namespace SerialCom
                                     // its matching SEND_ADDR_HEX address.
                                     Send("$C,S,W,6825," + SEND_ADDR_HEX[j] + "," + SEND_DATA_HEX[j] + "#");
                                     Thread.Sleep(100);
-                                    GUI_RecTest(".", true);
+                                    GUI_RecText(".", true);
                                 }
                             }
                             if (Flag_DataCheck[5] == true)
@@ -783,7 +783,7 @@ namespace SerialCom
                                 // same value is sent.
                                 Send("$Z,E,R,6825,FFFF," + SEND_DATA_HEX[6] + "#");
                                 Thread.Sleep(200);
-                                GUI_RecTest(".", true);
+                                GUI_RecText(".", true);
                             }
                             // Waits so that the final writes settle before the chip is read back
                             // for checking, with Flag_Check set.
@@ -901,10 +901,10 @@ namespace SerialCom
                         Send("$R,P,W,0003,0003,0000#");
                         Thread.Sleep(200);
                         Send("$R,P,W,0003,0001,0000#");
-                                        Butten_ALLisfalse();
-                                        GUI_RecTest("\n", false);
+                                        DisableChipButtons();
+                                        GUI_RecText("\n", false);
                                         AddTime_Torectext();
-                                        GUI_RecTest("芯片电源断电！\n", true);
+                                        GUI_RecText("芯片电源断电！\n", true);
                                         BtnPowerIsOpen = false;
                                         Flag_Reg = false;
                                         Color LabColor = (Color)ColorConverter.ConvertFromString("#FF7F7F7F");
@@ -931,7 +931,7 @@ namespace SerialCom
         //读芯片数据
         private void btn_Read_Click(object sender, RoutedEventArgs e)
         {
-            GUI_RecTest("\n", false);
+            GUI_RecText("\n", false);
             Flag_SELAngle = false; Flag_Reg = false;Flag_SETview = true;
             Vo_Read_ChipData();
             recScrol.ScrollToBottom();
@@ -948,9 +948,9 @@ namespace SerialCom
                 {
                     try
                     {
-                        GUI_RecTest("\n", false);
+                        GUI_RecText("\n", false);
                         AddTime_Torectext();
-                        GUI_RecTest("芯片开始自校准...\n", true);
+                        GUI_RecText("芯片开始自校准...\n", true);
                         // Writing 0003 to power register 0003 starts self-calibration. Writing
                         // 0000 to the same register stops it, which also cuts the value that
                         // power_on set.
@@ -979,7 +979,7 @@ namespace SerialCom
             {
                 try
                 {
-                    AddTime_Torectext(); Send("$R,P,W,0003,0003,0000#"); GUI_RecTest("芯片自校准已关闭！\n", true);
+                    AddTime_Torectext(); Send("$R,P,W,0003,0003,0000#"); GUI_RecText("芯片自校准已关闭！\n", true);
                     //更改颜色
                     BtnCalIsOpen = false;
                     Color LabColor = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
@@ -1008,7 +1008,7 @@ namespace SerialCom
             {
                 try
                 {
-                    GUI_RecTest("\n", false); AddTime_Torectext();
+                    GUI_RecText("\n", false); AddTime_Torectext();
                     Send("$C,S,R,6825,0113,FFFF#");
                     Thread.Sleep(200);
                 }

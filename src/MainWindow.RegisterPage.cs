@@ -391,7 +391,7 @@ namespace SerialCom
                     // The 100 ms pause comes before the log line, so the message appears only
                     // after the command has had time to take effect.
                     Thread.Sleep(100);
-                    GUI_RecTest("芯片电源开启！\n", true);
+                    GUI_RecText("芯片电源开启！\n", true);
                 }
                 catch (Exception)
                 {
@@ -412,7 +412,7 @@ namespace SerialCom
                 {
                     Send("$R,P,W,0003,0001,0000#");//芯片电源关闭
                     Thread.Sleep(100);
-                    GUI_RecTest("芯片电源关闭！\n", true);
+                    GUI_RecText("芯片电源关闭！\n", true);
                 }
                 catch (Exception)
                 {
@@ -435,7 +435,7 @@ namespace SerialCom
                     // frames. Open and close differ only in the last field.
                     Send("$R,P,W,0003,0003,0000#");//芯片烧录电源关闭
                     Thread.Sleep(100);
-                    GUI_RecTest("芯片烧录电源关闭！\n", true);
+                    GUI_RecText("芯片烧录电源关闭！\n", true);
                 }
                 catch (Exception)
                 {
@@ -456,7 +456,7 @@ namespace SerialCom
                 {
                     Send("$R,P,W,0003,0003,0007#");//芯片烧录电源开启
                     Thread.Sleep(100);
-                    GUI_RecTest("芯片烧录电源开启！\n", true);
+                    GUI_RecText("芯片烧录电源开启！\n", true);
                 }
                 catch (Exception)
                 {
@@ -598,144 +598,144 @@ namespace SerialCom
             tb_dat59.Text = "";
         }
         //配置写入文件
-        private void Recfile_read2(string dddaat)//显示txt文档中的内容（寄存器值与地址）
+        private void Recfile_read2(string fileText)//显示txt文档中的内容（寄存器值与地址）
         {
             // Only files longer than one character are parsed.
-            if (dddaat.Length > 1)
+            if (fileText.Length > 1)
             {
                 // Line endings are normalised first. Otherwise a CRLF file splits into extra empty
                 // tokens and every index below shifts.
-                dddaat = Regex.Replace(dddaat, @"\r\n", "\n");
+                fileText = Regex.Replace(fileText, @"\r\n", "\n");
                 // Tokens 0 and 1 are the header pair, "Address" and "Data". Row k's address is at
                 // 2 + 2k and its data at 3 + 2k, e.g. row 59 uses 120 and 121. This matches the
                 // layout written by Write_to_file2. A shorter file is refused before any box
                 // changes.
-                string[] arr_C = dddaat.Split('\t', '\n');       //检查字符串
-                if (arr_C.Length < 122)
+                string[] fields = fileText.Split('\t', '\n');       //检查字符串
+                if (fields.Length < 122)
                 {
                     System.Windows.MessageBox.Show("文件格式错误，无法读取！");
                     return;
                 }
-                tb_addre0.Text = arr_C[2];
-                tb_dat0.Text = arr_C[3];        //显示
-                tb_addre1.Text = arr_C[4];
-                tb_dat1.Text = arr_C[5];
-                tb_addre2.Text = arr_C[6];
-                tb_dat2.Text = arr_C[7];
-                tb_addre3.Text = arr_C[8];
-                tb_dat3.Text = arr_C[9];
-                tb_addre4.Text = arr_C[10];
-                tb_dat4.Text = arr_C[11];
-                tb_addre5.Text = arr_C[12];
-                tb_dat5.Text = arr_C[13];
-                tb_addre6.Text = arr_C[14];
-                tb_dat6.Text = arr_C[15];
-                tb_addre7.Text = arr_C[16];
-                tb_dat7.Text = arr_C[17];
-                tb_addre8.Text = arr_C[18];
-                tb_dat8.Text = arr_C[19];
-                tb_addre9.Text = arr_C[20];
-                tb_dat9.Text = arr_C[21];
-                tb_addre10.Text = arr_C[22];
-                tb_dat10.Text = arr_C[23];
-                tb_addre11.Text = arr_C[24];
-                tb_dat11.Text = arr_C[25];
-                tb_addre12.Text = arr_C[26];
-                tb_dat12.Text = arr_C[27];
-                tb_addre13.Text = arr_C[28];
-                tb_dat13.Text = arr_C[29];
-                tb_addre14.Text = arr_C[30];
-                tb_dat14.Text = arr_C[31];
-                tb_addre15.Text = arr_C[32];
-                tb_dat15.Text = arr_C[33];
-                tb_addre16.Text = arr_C[34];
-                tb_dat16.Text = arr_C[35];
-                tb_addre17.Text = arr_C[36];
-                tb_dat17.Text = arr_C[37];
-                tb_addre18.Text = arr_C[38];
-                tb_dat18.Text = arr_C[39];
-                tb_addre19.Text = arr_C[40];
-                tb_dat19.Text = arr_C[41];
-                tb_addre20.Text = arr_C[42];
-                tb_dat20.Text = arr_C[43];
-                tb_addre21.Text = arr_C[44];
-                tb_dat21.Text = arr_C[45];
-                tb_addre22.Text = arr_C[46];
-                tb_dat22.Text = arr_C[47];
-                tb_addre23.Text = arr_C[48];
-                tb_dat23.Text = arr_C[49];
-                tb_addre24.Text = arr_C[50];
-                tb_dat24.Text = arr_C[51];
-                tb_addre25.Text = arr_C[52];
-                tb_dat25.Text = arr_C[53];
-                tb_addre26.Text = arr_C[54];
-                tb_dat26.Text = arr_C[55];
-                tb_addre27.Text = arr_C[56];
-                tb_dat27.Text = arr_C[57];
-                tb_addre28.Text = arr_C[58];
-                tb_dat28.Text = arr_C[59];
-                tb_addre29.Text = arr_C[60];
-                tb_dat29.Text = arr_C[61];
-                tb_addre30.Text = arr_C[62];
-                tb_dat30.Text = arr_C[63];
-                tb_addre31.Text = arr_C[64];
-                tb_dat31.Text = arr_C[65];
-                tb_addre32.Text = arr_C[66];
-                tb_dat32.Text = arr_C[67];
-                tb_addre33.Text = arr_C[68];
-                tb_dat33.Text = arr_C[69];
-                tb_addre34.Text = arr_C[70];
-                tb_dat34.Text = arr_C[71];
-                tb_addre35.Text = arr_C[72];
-                tb_dat35.Text = arr_C[73];
-                tb_addre36.Text = arr_C[74];
-                tb_dat36.Text = arr_C[75];
-                tb_addre37.Text = arr_C[76];
-                tb_dat37.Text = arr_C[77];
-                tb_addre38.Text = arr_C[78];
-                tb_dat38.Text = arr_C[79];
-                tb_addre39.Text = arr_C[80];
-                tb_dat39.Text = arr_C[81];
-                tb_addre40.Text = arr_C[82];
-                tb_dat40.Text = arr_C[83];
-                tb_addre41.Text = arr_C[84];
-                tb_dat41.Text = arr_C[85];
-                tb_addre42.Text = arr_C[86];
-                tb_dat42.Text = arr_C[87];
-                tb_addre43.Text = arr_C[88];
-                tb_dat43.Text = arr_C[89];
-                tb_addre44.Text = arr_C[90];
-                tb_dat44.Text = arr_C[91];
-                tb_addre45.Text = arr_C[92];
-                tb_dat45.Text = arr_C[93];
-                tb_addre46.Text = arr_C[94];
-                tb_dat46.Text = arr_C[95];
-                tb_addre47.Text = arr_C[96];
-                tb_dat47.Text = arr_C[97];
-                tb_addre48.Text = arr_C[98];
-                tb_dat48.Text = arr_C[99];
-                tb_addre49.Text = arr_C[100];
-                tb_dat49.Text = arr_C[101];
-                tb_addre50.Text = arr_C[102];
-                tb_dat50.Text = arr_C[103];
-                tb_addre51.Text = arr_C[104];
-                tb_dat51.Text = arr_C[105];
-                tb_addre52.Text = arr_C[106];
-                tb_dat52.Text = arr_C[107];
-                tb_addre53.Text = arr_C[108];
-                tb_dat53.Text = arr_C[109];
-                tb_addre54.Text = arr_C[110];
-                tb_dat54.Text = arr_C[111];
-                tb_addre55.Text = arr_C[112];
-                tb_dat55.Text = arr_C[113];
-                tb_addre56.Text = arr_C[114];
-                tb_dat56.Text = arr_C[115];
-                tb_addre57.Text = arr_C[116];
-                tb_dat57.Text = arr_C[117];
-                tb_addre58.Text = arr_C[118];
-                tb_dat58.Text = arr_C[119];
-                tb_addre59.Text = arr_C[120];
-                tb_dat59.Text = arr_C[121];
+                tb_addre0.Text = fields[2];
+                tb_dat0.Text = fields[3];        //显示
+                tb_addre1.Text = fields[4];
+                tb_dat1.Text = fields[5];
+                tb_addre2.Text = fields[6];
+                tb_dat2.Text = fields[7];
+                tb_addre3.Text = fields[8];
+                tb_dat3.Text = fields[9];
+                tb_addre4.Text = fields[10];
+                tb_dat4.Text = fields[11];
+                tb_addre5.Text = fields[12];
+                tb_dat5.Text = fields[13];
+                tb_addre6.Text = fields[14];
+                tb_dat6.Text = fields[15];
+                tb_addre7.Text = fields[16];
+                tb_dat7.Text = fields[17];
+                tb_addre8.Text = fields[18];
+                tb_dat8.Text = fields[19];
+                tb_addre9.Text = fields[20];
+                tb_dat9.Text = fields[21];
+                tb_addre10.Text = fields[22];
+                tb_dat10.Text = fields[23];
+                tb_addre11.Text = fields[24];
+                tb_dat11.Text = fields[25];
+                tb_addre12.Text = fields[26];
+                tb_dat12.Text = fields[27];
+                tb_addre13.Text = fields[28];
+                tb_dat13.Text = fields[29];
+                tb_addre14.Text = fields[30];
+                tb_dat14.Text = fields[31];
+                tb_addre15.Text = fields[32];
+                tb_dat15.Text = fields[33];
+                tb_addre16.Text = fields[34];
+                tb_dat16.Text = fields[35];
+                tb_addre17.Text = fields[36];
+                tb_dat17.Text = fields[37];
+                tb_addre18.Text = fields[38];
+                tb_dat18.Text = fields[39];
+                tb_addre19.Text = fields[40];
+                tb_dat19.Text = fields[41];
+                tb_addre20.Text = fields[42];
+                tb_dat20.Text = fields[43];
+                tb_addre21.Text = fields[44];
+                tb_dat21.Text = fields[45];
+                tb_addre22.Text = fields[46];
+                tb_dat22.Text = fields[47];
+                tb_addre23.Text = fields[48];
+                tb_dat23.Text = fields[49];
+                tb_addre24.Text = fields[50];
+                tb_dat24.Text = fields[51];
+                tb_addre25.Text = fields[52];
+                tb_dat25.Text = fields[53];
+                tb_addre26.Text = fields[54];
+                tb_dat26.Text = fields[55];
+                tb_addre27.Text = fields[56];
+                tb_dat27.Text = fields[57];
+                tb_addre28.Text = fields[58];
+                tb_dat28.Text = fields[59];
+                tb_addre29.Text = fields[60];
+                tb_dat29.Text = fields[61];
+                tb_addre30.Text = fields[62];
+                tb_dat30.Text = fields[63];
+                tb_addre31.Text = fields[64];
+                tb_dat31.Text = fields[65];
+                tb_addre32.Text = fields[66];
+                tb_dat32.Text = fields[67];
+                tb_addre33.Text = fields[68];
+                tb_dat33.Text = fields[69];
+                tb_addre34.Text = fields[70];
+                tb_dat34.Text = fields[71];
+                tb_addre35.Text = fields[72];
+                tb_dat35.Text = fields[73];
+                tb_addre36.Text = fields[74];
+                tb_dat36.Text = fields[75];
+                tb_addre37.Text = fields[76];
+                tb_dat37.Text = fields[77];
+                tb_addre38.Text = fields[78];
+                tb_dat38.Text = fields[79];
+                tb_addre39.Text = fields[80];
+                tb_dat39.Text = fields[81];
+                tb_addre40.Text = fields[82];
+                tb_dat40.Text = fields[83];
+                tb_addre41.Text = fields[84];
+                tb_dat41.Text = fields[85];
+                tb_addre42.Text = fields[86];
+                tb_dat42.Text = fields[87];
+                tb_addre43.Text = fields[88];
+                tb_dat43.Text = fields[89];
+                tb_addre44.Text = fields[90];
+                tb_dat44.Text = fields[91];
+                tb_addre45.Text = fields[92];
+                tb_dat45.Text = fields[93];
+                tb_addre46.Text = fields[94];
+                tb_dat46.Text = fields[95];
+                tb_addre47.Text = fields[96];
+                tb_dat47.Text = fields[97];
+                tb_addre48.Text = fields[98];
+                tb_dat48.Text = fields[99];
+                tb_addre49.Text = fields[100];
+                tb_dat49.Text = fields[101];
+                tb_addre50.Text = fields[102];
+                tb_dat50.Text = fields[103];
+                tb_addre51.Text = fields[104];
+                tb_dat51.Text = fields[105];
+                tb_addre52.Text = fields[106];
+                tb_dat52.Text = fields[107];
+                tb_addre53.Text = fields[108];
+                tb_dat53.Text = fields[109];
+                tb_addre54.Text = fields[110];
+                tb_dat54.Text = fields[111];
+                tb_addre55.Text = fields[112];
+                tb_dat55.Text = fields[113];
+                tb_addre56.Text = fields[114];
+                tb_dat56.Text = fields[115];
+                tb_addre57.Text = fields[116];
+                tb_dat57.Text = fields[117];
+                tb_addre58.Text = fields[118];
+                tb_dat58.Text = fields[119];
+                tb_addre59.Text = fields[120];
+                tb_dat59.Text = fields[121];
             }
             else
             {

@@ -29,7 +29,7 @@ public partial class MainWindow : Window, IComponentConnector
 	private string[] ports;
 	private ObservableCollection<customer> comList = new ObservableCollection<customer>();
 
-	private string receivedd = "";
+	private string receivedText = "";
 	private string Hardware_Version, File_Writetxt, File_Readtxt, File_Writetxt2, File_Readtxt2;
 
 	private bool WaitClose, Listening, ComPortIsOpen;
@@ -74,7 +74,7 @@ public partial class MainWindow : Window, IComponentConnector
 		ComPort.DataReceived += ComReceive;
 		new Thread(ComRec) { IsBackground = true }.Start();
 		GetPort();
-		Butten_ALLisfalse();
+		DisableChipButtons();
 		Btn_rResultChoose(0);
 		AuToProgramSet(0);
 	}
@@ -84,7 +84,7 @@ public partial class MainWindow : Window, IComponentConnector
 		ComPort.Write(frame);
 	}
 
-	private void GUI_RecTest(string text, bool tologfile)
+	private void GUI_RecText(string text, bool tologfile)
 	{
 		recTBox.AppendText(text);
 		if (tologfile)
@@ -97,21 +97,21 @@ public partial class MainWindow : Window, IComponentConnector
 
 	private void AddTime_Torectext()
 	{
-		GUI_RecTest(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n", tologfile: true);
+		GUI_RecText(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n", tologfile: true);
 	}
 
-	private Color Colock_ChangeString(string argb)
+	private Color ColorFromString(string argb)
 	{
 		return (Color)ColorConverter.ConvertFromString(argb);
 	}
 
 private void Receive_Data(string Recdat)
 	{
-		// Chunks are appended to receivedd until the text holds a whole reply. ComRec clears
-		// receivedd only when a chunk starts a new reply, so a reply split across two reads is
+		// Chunks are appended to receivedText until the text holds a whole reply. ComRec clears
+		// receivedText only when a chunk starts a new reply, so a reply split across two reads is
 		// joined.
-		receivedd += Recdat;
-		if (!receivedd.Contains("Read"))
+		receivedText += Recdat;
+		if (!receivedText.Contains("Read"))
 		{
 			return;
 		}
@@ -119,12 +119,12 @@ private void Receive_Data(string Recdat)
 		// After the prefix is removed, the text splits on tabs and newlines. Field 1 is the
 		// register address in hex and field 2 is the value in hex. Until the line end after the
 		// value has arrived the text waits for the next chunk; a reply that is not hex is dropped.
-		string[] fields = Regex.Replace(receivedd, "6825 SPI Read", "").Split('\t', '\n');
+		string[] fields = Regex.Replace(receivedText, "6825 SPI Read", "").Split('\t', '\n');
 		if (fields.Length < 4)
 		{
 			return;
 		}
-		receivedd = "";
+		receivedText = "";
 		if (!ushort.TryParse(fields[1], NumberStyles.HexNumber, null, out ushort register) || !byte.TryParse(fields[2], NumberStyles.HexNumber, null, out byte value))
 		{
 			return;
@@ -197,7 +197,7 @@ private void Receive_Data(string Recdat)
 			break;
 		case 275:
 			// Calibration result: bits 7-6 of register 0x113.
-			GUI_RecTest("自校准结果 " + (value >> 6) + "\n\n", tologfile: true);
+			GUI_RecText("自校准结果 " + (value >> 6) + "\n\n", tologfile: true);
 			break;
 		}
 		if (Flag_Check)
@@ -286,7 +286,7 @@ private void Receive_Data(string Recdat)
 							Thread.Sleep(200);
 							Send("$P,R,O,6825,FFFF,FFFF#");
 							Thread.Sleep(100);
-							GUI_RecTest(".\n", tologfile: true);
+							GUI_RecText(".\n", tologfile: true);
 						}
 						catch (Exception)
 						{
@@ -300,7 +300,7 @@ private void Receive_Data(string Recdat)
 				}
 				else
 				{
-					GUI_RecTest("数据写入异常！\n\n", tologfile: true);
+					GUI_RecText("数据写入异常！\n\n", tologfile: true);
 					Btn_rResultChoose(2);
 					power_off();
 					MessageBox.Show("数据写入异常！", "错误");
@@ -328,13 +328,13 @@ private void Receive_Data(string Recdat)
 						recScrol.ScrollToBottom();
 						return;
 					}
-					GUI_RecTest("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
+					GUI_RecText("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
 					MessageBox.Show("芯片读取异常\n请检查芯片连接！");
 					power_off();
 				}
 				else
 				{
-					GUI_RecTest("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
+					GUI_RecText("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
 					MessageBox.Show("芯片读取异常\n请检查芯片连接！");
 					power_off();
 				}
@@ -363,7 +363,7 @@ private void Receive_Data(string Recdat)
 						// 7 give 1, and 8 or more give 0.
 						MTP_PAGE = (ushort)(Read_ChipData[12] & 0xF);
 						AddTime_Torectext();
-						GUI_RecTest("------------------\n\n", tologfile: true);
+						GUI_RecText("------------------\n\n", tologfile: true);
 						if (!Flag_MDorAU)
 						{
 							ReadData_ABZ();
@@ -376,48 +376,48 @@ private void Receive_Data(string Recdat)
 							ReadData_PWMFQ();
 							if (MTP_PAGE >= 8)
 							{
-								GUI_RecTest("剩余可编程次数 0\n\n", tologfile: true);
+								GUI_RecText("剩余可编程次数 0\n\n", tologfile: true);
 								lab_MPP.Content = 0;
 							}
 							else if (MTP_PAGE < 8 && MTP_PAGE >= 4)
 							{
-								GUI_RecTest("剩余可编程次数 1\n\n", tologfile: true);
+								GUI_RecText("剩余可编程次数 1\n\n", tologfile: true);
 								lab_MPP.Content = 1;
 							}
 							else if (MTP_PAGE < 4 && MTP_PAGE >= 2)
 							{
-								GUI_RecTest("剩余可编程次数 2\n\n", tologfile: true);
+								GUI_RecText("剩余可编程次数 2\n\n", tologfile: true);
 								lab_MPP.Content = 2;
 							}
 							else if (MTP_PAGE < 2 && MTP_PAGE >= 1)
 							{
-								GUI_RecTest("剩余可编程次数 3\n\n", tologfile: true);
+								GUI_RecText("剩余可编程次数 3\n\n", tologfile: true);
 								lab_MPP.Content = 3;
 							}
 							else if (MTP_PAGE < 1)
 							{
-								GUI_RecTest("剩余可编程次数 4\n\n", tologfile: true);
+								GUI_RecText("剩余可编程次数 4\n\n", tologfile: true);
 								lab_MPP.Content = 4;
 							}
 							else
 							{
-								GUI_RecTest("剩余可编程次数 0\n\n", tologfile: true);
+								GUI_RecText("剩余可编程次数 0\n\n", tologfile: true);
 								lab_MPP.Content = 0;
 							}
-							GUI_RecTest("------------------\n", tologfile: true);
+							GUI_RecText("------------------\n", tologfile: true);
 							recScrol.ScrollToBottom();
 						}
 					}
 					else
 					{
-						GUI_RecTest("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
+						GUI_RecText("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
 						MessageBox.Show("芯片读取异常\n请检查芯片连接！");
 						power_off();
 					}
 				}
 				else
 				{
-					GUI_RecTest("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
+					GUI_RecText("芯片读取异常\n请检查芯片连接\n\n", tologfile: true);
 					MessageBox.Show("芯片读取异常\n请检查芯片连接！");
 					power_off();
 				}
@@ -427,10 +427,10 @@ private void Receive_Data(string Recdat)
 
 	private void Receive_Data2(string Recdat)
 	{
-		receivedd += Recdat;
-		if (receivedd.Contains("%"))
+		receivedText += Recdat;
+		if (receivedText.Contains("%"))
 		{
-			Hardware_Version = Regex.Replace(receivedd, "%", "");
+			Hardware_Version = Regex.Replace(receivedText, "%", "");
 			Hardware.Text = Hardware_Version;
 			if (Hardware_Version.Contains("19.0"))
 			{
@@ -447,13 +447,13 @@ private void Receive_Data(string Recdat)
 
 	private void Receive_Data3(string Recdat)
 	{
-		receivedd += Recdat;
-		if (receivedd.Contains("成功"))
+		receivedText += Recdat;
+		if (receivedText.Contains("成功"))
 		{
 			Btn_rResultChoose(1);
 			power_off();
 		}
-		else if (receivedd.Contains("失败"))
+		else if (receivedText.Contains("失败"))
 		{
 			Btn_rResultChoose(2);
 			power_off();
@@ -516,8 +516,8 @@ private void Receive_Data(string Recdat)
 				{
 					if (Flag_Reg)
 					{
-						receivedd = Regex.Replace(recData, "6825 SPI", "");
-						GUI_RecTest(receivedd, tologfile: true);
+						receivedText = Regex.Replace(recData, "6825 SPI", "");
+						GUI_RecText(receivedText, tologfile: true);
 						recScrol.ScrollToBottom();
 					}
 					else
@@ -544,25 +544,25 @@ private void Receive_Data(string Recdat)
 							// Only a chunk that starts a reply drops what is left of the last one.
 							if (recData.Contains("SPI"))
 							{
-								receivedd = "";
+								receivedText = "";
 							}
 							Receive_Data(recData);
 							break;
 						case 2:
-							receivedd = "";
+							receivedText = "";
 							Receive_Data2(recData);
 							break;
 						case 3:
-							GUI_RecTest(recData, tologfile: true);
+							GUI_RecText(recData, tologfile: true);
 							recScrol.ScrollToBottom();
-							receivedd = "";
+							receivedText = "";
 							Receive_Data3(recData);
 							break;
 						case 4:
-							GUI_RecTest(recData, tologfile: true);
+							GUI_RecText(recData, tologfile: true);
 							break;
 						default:
-							GUI_RecTest(recData, tologfile: true);
+							GUI_RecText(recData, tologfile: true);
 							recScrol.ScrollToBottom();
 							break;
 						}
@@ -593,9 +593,9 @@ private void Receive_Data(string Recdat)
 		openBtn.Foreground = new SolidColorBrush(Color.FromArgb(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue));
 		OpenImage.Source = new BitmapImage(new Uri("image\\Off.png", UriKind.Relative));
 		AvailableComCbobox.Background = new SolidColorBrush(System.Windows.Media.Colors.Transparent);
-		AvailableComCbobox.Foreground = new SolidColorBrush(Colock_ChangeString("#FFFFFFFF"));
+		AvailableComCbobox.Foreground = new SolidColorBrush(ColorFromString("#FFFFFFFF"));
 		ComPortIsOpen = false;
-		Butten_ALLisfalse();
+		DisableChipButtons();
 		btn_Power.IsEnabled = false;
 		AvailableComCbobox.IsEnabled = true;
 		recTBox.Text = "\n";
@@ -709,17 +709,17 @@ private void Receive_Data(string Recdat)
 		}
 	}
 
-	private void Recfile_read(string dddaat)
+	private void Recfile_read(string fileText)
 	{
 		string[] states = new string[16];
 		string[] values = new string[16];
-		if (dddaat.Length > 1)
+		if (fileText.Length > 1)
 		{
-			dddaat = Regex.Replace(dddaat, "\r\n", "\n");
+			fileText = Regex.Replace(fileText, "\r\n", "\n");
 			// After CRLF becomes LF, fields 0 and 1 are the header, and row n sits at fields 2n
 			// and 2n+1. A file with fewer than 34 fields, or with a state other than True/False,
 			// is refused before any box changes.
-			string[] fields = dddaat.Split('\t', '\n');
+			string[] fields = fileText.Split('\t', '\n');
 			if (fields.Length < 34 || Enumerable.Range(1, 16).Any(row => !bool.TryParse(fields[2 * row], out _)))
 			{
 				MessageBox.Show("TXT文件格式错误，读取失败！");
@@ -887,7 +887,7 @@ private void Receive_Data(string Recdat)
 		openFileDialog.Filter = "TXT文本|*.txt";
 		if (openFileDialog.ShowDialog() ?? false)
 		{
-			GUI_RecTest(File_Writetxt.Length.ToString(), tologfile: false);
+			GUI_RecText(File_Writetxt.Length.ToString(), tologfile: false);
 			// This appends to the chosen file instead of replacing it. On load, only the first
 			// saved block is read.
 			File.AppendAllText(openFileDialog.FileName, File_Writetxt);
@@ -977,9 +977,9 @@ private void Receive_Data(string Recdat)
 		{
 			try
 			{
-				GUI_RecTest("\n", tologfile: true);
+				GUI_RecText("\n", tologfile: true);
 				AddTime_Torectext();
-				GUI_RecTest("芯片电源上电！\n", tologfile: true);
+				GUI_RecText("芯片电源上电！\n", tologfile: true);
 				// After power-on, the 300 ms wait comes before the mode flags are reset and the
 				// controls are enabled.
 				Send("$R,P,W,0003,0001,0003#");
@@ -987,7 +987,7 @@ private void Receive_Data(string Recdat)
 				Flag_SELAngle = false;
 				Flag_Reg = false;
 				Flag_SETview = false;
-				Butten_ALListrue();
+				EnableChipButtons();
 				cb_DIR();
 				cb_ABZ();
 				cb_UVW();
@@ -1066,9 +1066,9 @@ private void Receive_Data(string Recdat)
 		{
 			btn_write.IsEnabled = true;
 		}
-		GUI_RecTest("\n", tologfile: false);
+		GUI_RecText("\n", tologfile: false);
 		AddTime_Torectext();
-		GUI_RecTest("编程器已连接！\n", tologfile: true);
+		GUI_RecText("编程器已连接！\n", tologfile: true);
 	}
 
 	private void Com_Close()
@@ -1079,12 +1079,12 @@ private void Receive_Data(string Recdat)
 		SetAfterClose();
 	}
 
-	private void Butten_ALLisfalse()
+	private void DisableChipButtons()
 	{
 		SetChipButtons(false);
 	}
 
-	private void Butten_ALListrue()
+	private void EnableChipButtons()
 	{
 		SetChipButtons(true);
 	}
@@ -1107,11 +1107,11 @@ private void Receive_Data(string Recdat)
 		{
 		case 1:
 			btn_rResult.Content = "成功";
-			btn_rResult.Background = new SolidColorBrush(Colock_ChangeString("#FF00B050"));
+			btn_rResult.Background = new SolidColorBrush(ColorFromString("#FF00B050"));
 			break;
 		case 2:
 			btn_rResult.Content = "失败";
-			btn_rResult.Background = new SolidColorBrush(Colock_ChangeString("#FFFF0000"));
+			btn_rResult.Background = new SolidColorBrush(ColorFromString("#FFFF0000"));
 			break;
 		default:
 			btn_rResult.Content = "";
@@ -1233,52 +1233,52 @@ private void Receive_Data(string Recdat)
 	// Each ReadData_ logs one setting the chip holds, decoding the bits Data_Deal writes.
 	private void ReadData_ABZ()
 	{
-		GUI_RecTest("ABZ分辨率 " + Read_ABZ + "\n\n", tologfile: true);
+		GUI_RecText("ABZ分辨率 " + Read_ABZ + "\n\n", tologfile: true);
 	}
 
 	private void ReadData_UVW()
 	{
 		if ((Read_ChipData[5] & 0x80) != 0)
 		{
-			GUI_RecTest("-A-B-Z分辨率 " + Read_ABZ + "\n\n", tologfile: true);
+			GUI_RecText("-A-B-Z分辨率 " + Read_ABZ + "\n\n", tologfile: true);
 		}
 		else
 		{
-			GUI_RecTest("UVW极对数 " + Read_UVW + "\n\n", tologfile: true);
+			GUI_RecText("UVW极对数 " + Read_UVW + "\n\n", tologfile: true);
 		}
 	}
 
 	private void ReadData_ZPLU()
 	{
-		GUI_RecTest("Z脉冲宽度 " + ItemText(tb_Zpulse, (Read_ChipData[8] >> 4) & 0x07) + "\n\n", tologfile: true);
+		GUI_RecText("Z脉冲宽度 " + ItemText(tb_Zpulse, (Read_ChipData[8] >> 4) & 0x07) + "\n\n", tologfile: true);
 	}
 
 	private void ReadData_DIR()
 	{
-		GUI_RecTest("旋转方向 " + ItemText(tb_DIR, Read_ChipData[3] >> 7) + "\n\n", tologfile: true);
+		GUI_RecText("旋转方向 " + ItemText(tb_DIR, Read_ChipData[3] >> 7) + "\n\n", tologfile: true);
 	}
 
 	private void ReadData_HYST()
 	{
-		GUI_RecTest("迟滞 " + ItemText(tb_HYST, ((Read_ChipData[8] >> 7) << 2) | (Read_ChipData[10] >> 6)) + "\n\n", tologfile: true);
+		GUI_RecText("迟滞 " + ItemText(tb_HYST, ((Read_ChipData[8] >> 7) << 2) | (Read_ChipData[10] >> 6)) + "\n\n", tologfile: true);
 	}
 
 	private void ReadData_BW()
 	{
 		int bw = Read_ChipData[11] & 0x3F;
 		string text = bw == 0x00 ? "默认值" : bw == 0x36 ? "中等值" : bw == 0x24 ? "快速值" : string.Format("0x{0:X2}", bw);
-		GUI_RecTest("带宽 " + text + "\n\n", tologfile: true);
+		GUI_RecText("带宽 " + text + "\n\n", tologfile: true);
 	}
 
 	private void ReadData_PWMFQ()
 	{
-		GUI_RecTest("PWM频率 " + ItemText(tb_PWM_FQ, Read_ChipData[14] >> 7) + "\n\n", tologfile: true);
+		GUI_RecText("PWM频率 " + ItemText(tb_PWM_FQ, Read_ChipData[14] >> 7) + "\n\n", tologfile: true);
 	}
 
 	private void ReadData_Zero()
 	{
 		tb_zero_po.Text = Read_Zdeg.ToString("0.00");
-		GUI_RecTest("当前角度 " + tb_zero_po.Text + "°\n\n", tologfile: true);
+		GUI_RecText("当前角度 " + tb_zero_po.Text + "°\n\n", tologfile: true);
 	}
 
 	// The combo item whose position is the code Data_Deal writes for it; a code with no item is
