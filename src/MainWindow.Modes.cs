@@ -131,7 +131,7 @@ namespace SerialCom
         //自动编程界面
         private void AuToProgramSet(UInt16 sWinPow)
         {
-            Menu_Titel.Header = "自动编程界面"; ;
+            Menu_Titel.Header = "自动编程界面";
             btn_write.Content = "一键编程";
             Flag_MDorAU = true; 
             // Automatic mode hides the read and power controls, so only the one-click write path

@@ -263,9 +263,7 @@ namespace SerialCom
             if (Cb_Zplu.IsChecked == true)
             {
                 Flag_DataCheck[4] = true;
-                string Zplu;
-                Zplu = tb_Zpulse.Text;
-                switch (Zplu)
+                switch (tb_Zpulse.Text)
                 {
                     case "1 LSB":
                         Hex_ZWID = 0x00;
@@ -304,9 +302,7 @@ namespace SerialCom
             if (Cb_DIR.IsChecked == true)
             {
                 Flag_DataCheck[3] = true;
-                string DIR;
-                DIR = tb_DIR.Text;
-                switch (DIR)
+                switch (tb_DIR.Text)
                 {
                     case "逆时针":
                         Hex_DIR = 0x00;
@@ -348,9 +344,7 @@ namespace SerialCom
             if (Cb_BW.IsChecked == true)
             {
                 Flag_DataCheck[11] = true;
-                string BW;
-                BW = tb_BW.Text;
-                switch (BW)
+                switch (tb_BW.Text)
                 {
                     case "默认值":
                         Hex_BW = 0x00;      
@@ -373,9 +367,7 @@ namespace SerialCom
             if (Cb_HYST.IsChecked == true)
             {
                 Flag_DataCheck[12] = true;
-                string str_hyst;
-                str_hyst = tb_HYST.Text;
-                switch (str_hyst)
+                switch (tb_HYST.Text)
                 {
                     case "1 LSB":
                         Hex_HYST = 0;      
@@ -638,11 +630,9 @@ namespace SerialCom
         {
             if (tb_zero_of.Text != "")
             {
-                string to;
-                to = Convert.ToString(tb_zero_of.Text);
                 // Accepts only values strictly between -360 and 360. The value is parsed a second
                 // time on success, with the same result.
-                if (double.TryParse(@to, out ZERO_POS_Offset) && ZERO_POS_Offset > -360 && ZERO_POS_Offset < 360)
+                if (double.TryParse(tb_zero_of.Text, out ZERO_POS_Offset) && ZERO_POS_Offset > -360 && ZERO_POS_Offset < 360)
                 {
                     ZERO_POS_Offset = Convert.ToDouble(tb_zero_of.Text);
                 }

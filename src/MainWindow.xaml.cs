@@ -105,7 +105,7 @@ public partial class MainWindow : Window, IComponentConnector
 		return (Color)ColorConverter.ConvertFromString(argb);
 	}
 
-private void Receive_Data(string Recdat)
+	private void Receive_Data(string Recdat)
 	{
 		// Chunks are appended to receivedText until the text holds a whole reply. ComRec clears
 		// receivedText only when a chunk starts a new reply, so a reply split across two reads is
@@ -318,9 +318,9 @@ private void Receive_Data(string Recdat)
 			{
 				// An ID of 0x00 or 0xFF, or one with bit 7 set, is treated as a failed chip read
 				// and powers the chip off.
-				if (Read_ChipID != 0 && Read_ChipID != byte.MaxValue)
+				if (Read_ChipID != 0 && Read_ChipID != 0xFF)
 				{
-					if ((Read_ChipID & 0x80) != 128)
+					if ((Read_ChipID & 0x80) != 0x80)
 					{
 						Read_Zdeg = (float)((Read_ChipData[0] * 1024 + Read_ChipData[1] / 4 * 16 + Read_ChipData[2] / 16) * 360) / 262144f;
 						AddTime_Torectext();
@@ -348,9 +348,9 @@ private void Receive_Data(string Recdat)
 			}
 			if (Flag_DatUPD)
 			{
-				if (Read_ChipID != 0 && Read_ChipID != byte.MaxValue)
+				if (Read_ChipID != 0 && Read_ChipID != 0xFF)
 				{
-					if ((Read_ChipID & 0x80) != 128)
+					if ((Read_ChipID & 0x80) != 0x80)
 					{
 						Read_Zdeg = (float)((Read_ChipData[0] * 1024 + Read_ChipData[1] / 4 * 16 + Read_ChipData[2] / 16) * 360) / 262144f;
 						// The low nibble of register 0x30 is the high part and register 0x31 the
@@ -590,7 +590,7 @@ private void Receive_Data(string Recdat)
 	private void SetAfterClose()
 	{
 		openBtn.Content = "连接编程器";
-		openBtn.Foreground = new SolidColorBrush(Color.FromArgb(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue));
+		openBtn.Foreground = new SolidColorBrush(Colors.White);
 		OpenImage.Source = new BitmapImage(new Uri("image\\Off.png", UriKind.Relative));
 		AvailableComCbobox.Background = new SolidColorBrush(System.Windows.Media.Colors.Transparent);
 		AvailableComCbobox.Foreground = new SolidColorBrush(ColorFromString("#FFFFFFFF"));
@@ -628,8 +628,6 @@ private void Receive_Data(string Recdat)
 	{
 		comList.Clear();
 		AvailableComCbobox.DisplayMemberPath = "com1";
-		// The array allocated first is replaced right away by the result of GetPortNames.
-		ports = new string[SerialPort.GetPortNames().Length];
 		ports = SerialPort.GetPortNames();
 		if (ports.Length <= 0)
 		{
@@ -672,22 +670,22 @@ private void Receive_Data(string Recdat)
 		states[13] = Convert.ToString(Cb_BW.IsChecked);
 		states[14] = Convert.ToString(Cb_HYST.IsChecked);
 		states[15] = Convert.ToString(Cb_CALFREQ.IsChecked);
-		values[0] = Convert.ToString(tb_ABZ.Text);
-		values[1] = Convert.ToString(tb_UorA.Text);
-		values[2] = Convert.ToString(tb_UVW.Text);
-		values[3] = Convert.ToString(tb_zero_po.Text);
-		values[4] = Convert.ToString(tb_zero_of.Text);
-		values[5] = Convert.ToString(tb_DIR.Text);
-		values[6] = Convert.ToString(tb_Zpulse.Text);
-		values[7] = Convert.ToString(tb_ZEDGE.Text);
-		values[8] = Convert.ToString(tb_ZPHASE.Text);
-		values[9] = Convert.ToString(tb_USERID.Text);
-		values[10] = Convert.ToString(tb_PWM_SEL.Text);
-		values[11] = Convert.ToString(tb_PWM_FQ.Text);
-		values[12] = Convert.ToString(tb_PWM_POL.Text);
-		values[13] = Convert.ToString(tb_BW.Text);
-		values[14] = Convert.ToString(tb_HYST.Text);
-		values[15] = Convert.ToString(tb_CALFREQ.Text);
+		values[0] = tb_ABZ.Text;
+		values[1] = tb_UorA.Text;
+		values[2] = tb_UVW.Text;
+		values[3] = tb_zero_po.Text;
+		values[4] = tb_zero_of.Text;
+		values[5] = tb_DIR.Text;
+		values[6] = tb_Zpulse.Text;
+		values[7] = tb_ZEDGE.Text;
+		values[8] = tb_ZPHASE.Text;
+		values[9] = tb_USERID.Text;
+		values[10] = tb_PWM_SEL.Text;
+		values[11] = tb_PWM_FQ.Text;
+		values[12] = tb_PWM_POL.Text;
+		values[13] = tb_BW.Text;
+		values[14] = tb_HYST.Text;
+		values[15] = tb_CALFREQ.Text;
 		File_Writetxt = "";
 		// The file layout is a header row "Status\tData", then 16 rows of "checkbox state\ttext
 		// value", with each row ending in CRLF. That makes 68 entries in WriteTofile. Recfile_read
@@ -778,13 +776,13 @@ private void Receive_Data(string Recdat)
 			tb_UVW.Text = values[2];
 			tb_zero_po.Text = values[3];
 			tb_zero_of.Text = values[4];
-			tb_DIR.Text = Convert.ToString(values[5]);
+			tb_DIR.Text = values[5];
 			tb_Zpulse.Text = values[6];
 			tb_ZEDGE.Text = values[7];
 			tb_ZPHASE.Text = values[8];
 			tb_USERID.Text = values[9];
 			tb_PWM_SEL.Text = values[10];
-			tb_PWM_FQ.Text = Convert.ToString(values[11]);
+			tb_PWM_FQ.Text = values[11];
 			tb_PWM_POL.Text = values[12];
 			tb_BW.Text = values[13];
 			tb_HYST.Text = values[14];
